@@ -47,16 +47,20 @@ namespace Atheneum
 
             this.panel1 = new Panel();
             this.rb_remote = new RadioButton();
+            this.rb_remote.AutoSize = true;
             this.rb_remote.Text = "Тип библиотеки:удаленная";
             this.rb_remote.TabStop = true;
             this.rb_remote.CheckedChanged += new EventHandler(this.rb_remote_Checked_Changed);
             this.rb_local = new RadioButton();
+            this.rb_local.AutoSize = true;
+            this.rb_local.Top = 24;
             this.rb_local.Text = "Тип библиотеки:локальная";
             this.rb_local.TabStop = true;
             this.rb_local.CheckedChanged += new EventHandler(this.rb_local_Checked_Changed);
             this.panel1.Controls.Add(this.rb_remote);
             this.panel1.Controls.Add(this.rb_local);
             this.panel1.Dock = DockStyle.Fill;
+            this.panel1.AutoSize = true;
             this.tableLayoutPanel1.Controls.Add(this.panel1, 0, 0);
 
             this.bt_choose_book = new Button();
@@ -70,22 +74,28 @@ namespace Atheneum
 
             this.panel2 = new Panel();
             this.rb_by_author = new RadioButton();
+            this.rb_by_author.AutoSize = true;
             this.rb_by_author.Text = "Сначала автор, затем название";
             this.rb_by_author.TabStop = true;
             this.rb_by_author.CheckedChanged += new EventHandler(this.rb_by_author_Checked_Changed);
             this.rb_by_title = new RadioButton();
+            this.rb_by_title.AutoSize = true;
+            this.rb_by_title.Top = 24;
             this.rb_by_title.Text = "Сначала название, затем автор";
             this.rb_by_title.TabStop = true;
             this.rb_by_title.CheckedChanged += new EventHandler(this.rb_by_title_Checked_Changed);
             this.panel2.Controls.Add(this.rb_by_author);
             this.panel2.Controls.Add(this.rb_by_title);
             this.panel2.Dock = DockStyle.Fill;
+            this.panel2.AutoSize = true;
             this.tableLayoutPanel1.Controls.Add(this.panel2, 0, 2);
 
             this.check_box_autoupdates = new CheckBox();
+            this.check_box_autoupdates.AutoSize = true;
             this.check_box_autoupdates.Text = "Автообновление";
             this.check_box_autoupdates.CheckedChanged += new EventHandler(this.check_box_autoupdates_Checked_Changed);
             this.bt_check_updates = new Button();
+            this.bt_check_updates.AutoSize = true;
             this.bt_check_updates.Text = "Проверить обновления...";
             this.bt_check_updates.Enabled = false;
             this.bt_check_updates.Click += new EventHandler(this.bt_check_updates_Click);
@@ -93,9 +103,11 @@ namespace Atheneum
             this.tableLayoutPanel1.Controls.Add(this.bt_check_updates, 1, 3);
 
             this.check_box_language = new CheckBox();
+            this.check_box_language.AutoSize = true;
             this.check_box_language.Text = "Искать только по-русски";
             this.check_box_language.CheckedChanged += new EventHandler(this.check_box_language_Checked_Changed);
             this.check_box_alert_window = new CheckBox();
+            this.check_box_alert_window.AutoSize = true;
             this.check_box_alert_window.Text = "Окно по окончанию загрузки";
             this.check_box_alert_window.CheckedChanged += new EventHandler(this.check_box_alert_window_Checked_Changed);
             this.tableLayoutPanel1.Controls.Add(this.check_box_language, 0, 4);

@@ -83,6 +83,40 @@ namespace Atheneum
                 Write("autoupdates", value.ToString());
             }
         }
+        public static int Rusearch
+        {
+            get
+            {
+                try
+                {
+                    if (Convert.ToInt32(Read("rusearch")) > 1) { return 1; }
+                    if (Convert.ToInt32(Read("rusearch")) < 0) { return 0; }
+                    return Convert.ToInt32(Read("rusearch"));
+                }
+                catch { return 0; }
+            }
+            set
+            {
+                Write("rusearch", value.ToString());
+            }
+        }
+        public static int AlertWindow
+        {
+            get
+            {
+                try
+                {
+                    if (Convert.ToInt32(Read("alertwindow")) > 1) { return 1; }
+                    if (Convert.ToInt32(Read("alertwindow")) < 0) { return 0; }
+                    return Convert.ToInt32(Read("alertwindow"));
+                }
+                catch { return 0; }
+            }
+            set
+            {
+                Write("alertwindow", value.ToString());
+            }
+        }
         public static string DB_Path
         {
             get
@@ -107,8 +141,8 @@ namespace Atheneum
             {
                 try
                 {
-                    // Read does not throw on a missing key, so this returns "" rather than
-                    // "remote" when the key is absent.
+                    // Read does not throw on a missing key, so an absent key is turned into "remote" here.
+                    if (Read("db_type") == string.Empty) { return "remote"; }
                     return Read("db_type");
                 }
                 catch { return "remote"; }

@@ -3,6 +3,20 @@ using System.Data.SQLite;
 
 namespace Atheneum
 {
+    public static class StringExtensions
+    {
+        // The authors of one book are one text, their names separated by commas.
+        public static bool HasMore3Authors(this string authors)
+        {
+            int count = 0;
+            foreach (string name in authors.Split(','))
+            {
+                if (name.Trim() != string.Empty) { count++; }
+            }
+            return count > 3;
+        }
+    }
+
     public class CustomListView : System.Windows.Forms.ListView
     {
         /// <summary>
@@ -45,7 +59,7 @@ namespace Atheneum
         public override object Invoke(object[] args)
         {
             // A SQL NULL in either argument yields NULL, so rows with empty fields never match.
-            if (args.Length != 2 || args[0] == null || args[1] == null)
+            if (args.Length != 2 || args[0] == null || args[1] == null || args[0] is DBNull || args[1] is DBNull)
                 return null;
 
             string text = args[0].ToString();
