@@ -25,7 +25,7 @@ namespace Atheneum.Tests
             {
                 listener.Prefixes.Add(ConfigurationManager.AppSettings["Server"]);
                 listener.Start();
-                Task.Run(() =>
+                Task serving = Task.Run(() =>
                 {
                     try
                     {
@@ -57,6 +57,7 @@ namespace Atheneum.Tests
                 Assert.Equal(program, File.ReadAllBytes(exe));
                 Assert.False(File.Exists(exe + ".old") || File.Exists(exe + ".new"));
                 listener.Stop();
+                await serving;
             }
         }
     }
