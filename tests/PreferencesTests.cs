@@ -43,5 +43,21 @@ namespace Atheneum.Tests
                 Assert.Equal(folder, SettingsClass.DB_Path);
             }
         }
+
+        [Fact]
+        public void BothRadioButtonsOfEachChoiceShow()
+        {
+            TestSettings.Fresh();
+            using (Preferences preferences = new Preferences())
+            {
+                preferences.Show();
+                foreach (Panel choice in preferences.Controls[0].Controls.OfType<Panel>())
+                {
+                    RadioButton[] buttons = choice.Controls.OfType<RadioButton>().ToArray();
+                    Assert.Equal(2, buttons.Length);
+                    Assert.False(buttons[0].Bounds.IntersectsWith(buttons[1].Bounds));
+                }
+            }
+        }
     }
 }
