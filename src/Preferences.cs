@@ -19,7 +19,7 @@ namespace Atheneum
         private CheckBox check_box_autoupdates;
         private CheckBox check_box_language;
         private CheckBox check_box_alert_window;
-        private TextBox textBox1;
+        private TextBox tb_db_path;
         private System.ComponentModel.IContainer components = null;
 
         /// <summary>
@@ -67,10 +67,10 @@ namespace Atheneum
             this.bt_choose_book.Text = "Выбрать...";
             this.bt_choose_book.Enabled = false;
             this.bt_choose_book.Click += new EventHandler(this.bt_choose_book_Click);
-            this.textBox1 = new TextBox();
-            this.textBox1.Enabled = false;
+            this.tb_db_path = new TextBox();
+            this.tb_db_path.Enabled = false;
             this.tableLayoutPanel1.Controls.Add(this.bt_choose_book, 0, 1);
-            this.tableLayoutPanel1.Controls.Add(this.textBox1, 1, 1);
+            this.tableLayoutPanel1.Controls.Add(this.tb_db_path, 1, 1);
 
             this.panel2 = new Panel();
             this.rb_by_author = new RadioButton();
@@ -126,24 +126,24 @@ namespace Atheneum
             {
                 // An empty path means no local folder is in use, so the type is forced back to
                 // "remote" and the window closes even if the local option was selected.
-                if (textBox1.Text == string.Empty)
+                if (tb_db_path.Text == string.Empty)
                 {
                     SettingsClass.DB_Type = "remote";
                     this.Close();
                 }
-                else if (rb_local.Checked && !Directory.Exists(textBox1.Text))
+                else if (rb_local.Checked && !Directory.Exists(tb_db_path.Text))
                 {
                     MessageBox.Show("НЕПРАВИЛЬНЫЙ ПУТЬ К БАЗЕ ДАННЫХ. ИСПРАВЬТЕ ЗНАЧЕНИЕ ИЛИ ОСТАВЬТЕ ЕГО ПУСТЫМ.",
                         "ОШИБКА!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     // The window stays open until the path is fixed or cleared, and Escape is the
                     // only close route this form handles.
-                    textBox1.Focus();
+                    tb_db_path.Focus();
                 }
                 else
                 {
                     // DB_Path is written only here, on a successful Escape, so a folder picked
                     // with the button is lost if the form closes some other way.
-                    SettingsClass.DB_Path = textBox1.Text;
+                    SettingsClass.DB_Path = tb_db_path.Text;
                     this.Close();
                 }
             }
@@ -156,7 +156,7 @@ namespace Atheneum
             if (SettingsClass.DB_Type == "remote")
             {
                 rb_remote.Checked = true;
-                textBox1.Enabled = false;
+                tb_db_path.Enabled = false;
                 bt_choose_book.Enabled = false;
             }
             else
@@ -223,8 +223,8 @@ namespace Atheneum
                 SettingsClass.DB_Type = "remote";
                 // Clearing the box leaves DB_Path untouched; switching back to local restores the
                 // stored path from SettingsClass.
-                textBox1.Clear();
-                textBox1.Enabled = false;
+                tb_db_path.Clear();
+                tb_db_path.Enabled = false;
                 bt_choose_book.Enabled = false;
             }
         }
@@ -236,8 +236,8 @@ namespace Atheneum
                 SettingsClass.DB_Type = "local";
                 // Reloads the last saved path, discarding any unsaved text typed before switching
                 // to remote and back.
-                textBox1.Text = SettingsClass.DB_Path;
-                textBox1.Enabled = true;
+                tb_db_path.Text = SettingsClass.DB_Path;
+                tb_db_path.Enabled = true;
                 bt_choose_book.Enabled = true;
             }
         }
@@ -305,7 +305,7 @@ namespace Atheneum
                 // A cancelled dialog or blank selection leaves the current text unchanged.
                 if (result == DialogResult.OK && !String.IsNullOrWhiteSpace(FBD.SelectedPath))
                 {
-                    this.textBox1.Text = FBD.SelectedPath;
+                    this.tb_db_path.Text = FBD.SelectedPath;
                 }
             }
         }
