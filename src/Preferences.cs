@@ -8,8 +8,8 @@ namespace Atheneum
     public class Preferences : Form
     {
         private TableLayoutPanel tableLayoutPanel1;
-        private Panel panel1;
-        private Panel panel2;
+        private Panel panel_db_type;
+        private Panel panel_columns_order;
         private RadioButton rb_remote;
         private RadioButton rb_local;
         private RadioButton rb_by_author;
@@ -45,7 +45,7 @@ namespace Atheneum
             this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 
-            this.panel1 = new Panel();
+            this.panel_db_type = new Panel();
             this.rb_remote = new RadioButton();
             this.rb_remote.AutoSize = true;
             this.rb_remote.Text = "Тип библиотеки:удаленная";
@@ -57,11 +57,11 @@ namespace Atheneum
             this.rb_local.Text = "Тип библиотеки:локальная";
             this.rb_local.TabStop = true;
             this.rb_local.CheckedChanged += new EventHandler(this.rb_local_Checked_Changed);
-            this.panel1.Controls.Add(this.rb_remote);
-            this.panel1.Controls.Add(this.rb_local);
-            this.panel1.Dock = DockStyle.Fill;
-            this.panel1.AutoSize = true;
-            this.tableLayoutPanel1.Controls.Add(this.panel1, 0, 0);
+            this.panel_db_type.Controls.Add(this.rb_remote);
+            this.panel_db_type.Controls.Add(this.rb_local);
+            this.panel_db_type.Dock = DockStyle.Fill;
+            this.panel_db_type.AutoSize = true;
+            this.tableLayoutPanel1.Controls.Add(this.panel_db_type, 0, 0);
 
             this.bt_choose_book = new Button();
             this.bt_choose_book.Text = "Выбрать...";
@@ -72,7 +72,7 @@ namespace Atheneum
             this.tableLayoutPanel1.Controls.Add(this.bt_choose_book, 0, 1);
             this.tableLayoutPanel1.Controls.Add(this.tb_db_path, 1, 1);
 
-            this.panel2 = new Panel();
+            this.panel_columns_order = new Panel();
             this.rb_by_author = new RadioButton();
             this.rb_by_author.AutoSize = true;
             this.rb_by_author.Text = "Сначала автор, затем название";
@@ -84,11 +84,11 @@ namespace Atheneum
             this.rb_by_title.Text = "Сначала название, затем автор";
             this.rb_by_title.TabStop = true;
             this.rb_by_title.CheckedChanged += new EventHandler(this.rb_by_title_Checked_Changed);
-            this.panel2.Controls.Add(this.rb_by_author);
-            this.panel2.Controls.Add(this.rb_by_title);
-            this.panel2.Dock = DockStyle.Fill;
-            this.panel2.AutoSize = true;
-            this.tableLayoutPanel1.Controls.Add(this.panel2, 0, 2);
+            this.panel_columns_order.Controls.Add(this.rb_by_author);
+            this.panel_columns_order.Controls.Add(this.rb_by_title);
+            this.panel_columns_order.Dock = DockStyle.Fill;
+            this.panel_columns_order.AutoSize = true;
+            this.tableLayoutPanel1.Controls.Add(this.panel_columns_order, 0, 2);
 
             this.check_box_autoupdates = new CheckBox();
             this.check_box_autoupdates.AutoSize = true;
